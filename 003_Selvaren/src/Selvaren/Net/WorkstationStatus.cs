@@ -1,0 +1,11 @@
+namespace Selvaren.Net
+{
+    /// <summary>
+    /// وضعیت اتصال گرفه
+    /// </summary>
+    public enum WorkstationStatus
+    {
+        Disconnected,
+        Connected
+    }
+}
