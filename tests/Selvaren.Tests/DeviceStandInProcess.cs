@@ -30,13 +30,22 @@ namespace Selvaren.Tests
             WaitFor("listening");
         }
 
+        static readonly Random Ports = new Random();
+
+        /// <summary>A free port below 32768: the workstation list reads its ports as Int16.</summary>
         public static int FreePort(string address)
         {
-            TcpListener listener = new TcpListener(IPAddress.Parse(address), 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+            while (true)
+            {
+                TcpListener listener = new TcpListener(IPAddress.Parse(address), Ports.Next(20000, 32000));
+                try
+                {
+                    listener.Start();
+                    listener.Stop();
+                    return ((IPEndPoint)listener.LocalEndpoint).Port;
+                }
+                catch (SocketException) { }
+            }
         }
 
         /// <summary>Starts one of the built programs beside the tests under Mono.</summary>

@@ -137,6 +137,7 @@ namespace Selvaren.Service.Common
             {
                 Workstation ws = new Workstation();
                 ws.WorkstationStatusChanged += new Workstation.WorkstationStatusChangedDelegate(ws_WorkstationStatusChanged);
+                ws.InvoiceReceived += new Workstation.InvoiceReceivedDelegate(ws_InvoiceReceived);
                 // The workstation is added to the list even when Start reports a failure.
                 CommandResult result = ws.Start(IP, port,false); 
                 NetworkManagerService._WorkstationList.Add(ws);   
@@ -147,6 +148,13 @@ namespace Selvaren.Service.Common
 
         private void ws_WorkstationStatusChanged(Workstation ws, WorkstationStatus e)
         {
+        }
+
+        private void ws_InvoiceReceived(Workstation ws, netReceiptHeader header, IList<netReceiptDetail> details, int lastReceiptNo)
+        {
+            ReceiptHandler handler = ReceiveDataFromWorkstation;
+            if (handler != null)
+                handler(ws, header, details, lastReceiptNo);
         }
 
         /// <summary>

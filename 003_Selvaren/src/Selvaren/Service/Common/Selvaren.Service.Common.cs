@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Selvaren.Model;
 using Selvaren.Net;
 
 namespace Selvaren.Service.Common
@@ -17,6 +19,8 @@ namespace Selvaren.Service.Common
             // Configuration must be loaded first, because the workstation text read on the next
             // line comes from it.
             GlobalData.GetDataFromRegistry();
+            GlobalData.UpdateConnectionString();
+            _networkManagerService.AddReceiptHandler(StoreInvoice);
             _networkManagerService.AddWorkstationsFromText(GlobalData.WorkstationStringList);
             _networkManagerService.ReadingInvoice(true);
         }
@@ -29,6 +33,12 @@ namespace Selvaren.Service.Common
             // removed.
             _networkManagerService.ReadingInvoice(false);
             _networkManagerService.ClearWorkstationList();
+            _networkManagerService.RemoveReceiptHandler(StoreInvoice);
+        }
+
+        static void StoreInvoice(Workstation ws, netReceiptHeader header, IList<netReceiptDetail> details, int lastReceiptNo)
+        {
+            DataAccess.InsertInvoice(ws.IPAddress, header, details);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(
