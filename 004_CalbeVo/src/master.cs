@@ -318,6 +318,28 @@ namespace CalbeVo
             }
         }
 
+        /// <summary>
+        /// Prints one receipt slip of idcasttmp and counts it as printed.
+        /// </summary>
+        private void print_fish(int id, int tnff2, int ashtrak, int auto_inc, int idpc)
+        {
+            System.Drawing.Printing.PrintDocument doc = new System.Drawing.Printing.PrintDocument();
+            doc.PrintPage += (s, e) => e.Graphics.DrawString(string.Format("{0}\t{1}\t{2}\t{3}", id, tnff2, ashtrak, idpc), this.Font, System.Drawing.Brushes.Black, 10, 10);
+            doc.Print();
+            SqlConnection Conn = new SqlConnection(main.ConString());
+            SqlCommand cmd = new SqlCommand("update idcasttmp set printcount = printcount + 1 where id = @id", Conn);
+            cmd.Parameters.AddWithValue("@id", auto_inc);
+            try
+            {
+                Conn.Open();
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                Conn.Close();
+            }
+        }
+
         private void master_FormClosing(object sender, FormClosingEventArgs e)
         {
             
@@ -501,7 +523,7 @@ namespace CalbeVo
             InvoiceObj.ip = ws.WorkstationIP;
             InvoiceObj.header = header;
             InvoiceObj.details = details;
-            this.Invoke(new EventHandler(_pWS_InvoiceReceive), InvoiceObj);
+            this.Invoke(new EventHandler(_pWS_InvoiceReceive), InvoiceObj, EventArgs.Empty);
         }
 
         /// <summary>
@@ -529,7 +551,7 @@ namespace CalbeVo
             InvoiceObj.ip = ip;
             InvoiceObj.header = header;
             InvoiceObj.details = details;
-            this.Invoke(new EventHandler(_pWS_InvoiceReceive), InvoiceObj);
+            this.Invoke(new EventHandler(_pWS_InvoiceReceive), InvoiceObj, EventArgs.Empty);
         }
 
         private int save_recipt(string ip, string dat, DateTime tim, string invoiceno, int sn)

@@ -103,7 +103,7 @@ namespace CalbeVo
         }
 
         [DllImport("Cyneto.dll", EntryPoint = "ItemsSend")]
-        private static extern string ItemsSend(DibalScale[] myScales, int numberScales, DibalItem[] myItems, int numberItems, int showWindow, int closeTime);
+        internal static extern string ItemsSend(DibalScale[] myScales, int numberScales, DibalItem[] myItems, int numberItems, int showWindow, int closeTime);
         [DllImport("Cyneto.dll", EntryPoint = "DataSend")]
         private static extern string DataSend();
         [DllImport("Cyneto.dll", EntryPoint = "RegistersSend")]
@@ -185,7 +185,7 @@ namespace CalbeVo
         }
 
         // metodo que nos devuelve una estructura SD-Scale apartir de la info de la DB
-        private DibalScale[] GetScales(System.Data.DataTable dtScales)
+        internal static DibalScale[] GetScales(System.Data.DataTable dtScales)
         {
             DibalScale sScale;
             DibalScale[] DbScale;
@@ -257,17 +257,17 @@ namespace CalbeVo
             }
         }
         /// <summary>
-        /// Maps item_ds.Tables[0] to DibalItem. section, alterPrice, number, priceFactor and textG
+        /// Maps the items table to DibalItem. section, alterPrice, number, priceFactor and textG
         /// are always 0 or empty.
         /// </summary>
-        private DibalItem[] GetItems()
+        internal static DibalItem[] GetItems(System.Data.DataTable items)
         {
             DibalItem dItem;
             DibalItem[] tItem;
             System.Collections.ArrayList liste = new System.Collections.ArrayList();
             try
             {
-                tItem = new DibalItem[this.item_ds.Tables[0].Rows.Count];
+                tItem = new DibalItem[items.Rows.Count];
                 liste = new System.Collections.ArrayList();
 
                 int code = 0;
@@ -282,7 +282,7 @@ namespace CalbeVo
                 int number = 0;
                 int priceFactor = 0;
                 string textG = string.Empty;
-                foreach (System.Data.DataRow rowData in item_ds.Tables[0].Rows)
+                foreach (System.Data.DataRow rowData in items.Rows)
                 {
                     int.TryParse(Convert.ToString(rowData["Code"]), out code);
                     int.TryParse(Convert.ToString(rowData["DirectKey"]), out directKey);
@@ -812,7 +812,7 @@ namespace CalbeVo
             this.button1.Enabled = false;
 
             Scales = GetScales(g_ds.Tables[0]);
-            Items = GetItems();
+            Items = GetItems(item_ds.Tables[0]);
             this.lblStatus.Text = "در حال ارسال";
             this.lblStatus.Refresh();
             // showWindow 0 and closeTime TIMEOUT (10) are passed through. The reply string drives

@@ -159,7 +159,7 @@ namespace SqlServerStandIn
 
         /// <summary>
         /// The tokens up to the next statement: a ';' or a starting keyword outside brackets, but
-        /// not the SELECT of INSERT ... SELECT or UNION SELECT, the SET of UPDATE, or a CASE's END.
+        /// not the SELECT of INSERT ... SELECT or UNION SELECT, the SET of UPDATE, or a CASE's ELSE and END.
         /// </summary>
         static List<string> Collect(List<string> t, ref int i, bool condition)
         {
@@ -177,7 +177,7 @@ namespace SqlServerStandIn
                     bool split = Starters.Contains(k)
                         && !(k == "SELECT" && (head == "INSERT" && !values || new[] { "UNION", "ALL", "EXCEPT", "INTERSECT" }.Contains(tokens.Last().ToUpper())))
                         && !(k == "SET" && head == "UPDATE" && !set)
-                        && !(k == "END" && cases > 0);
+                        && !((k == "END" || k == "ELSE") && cases > 0);
                     if (split)
                         break;
                 }

@@ -64,31 +64,40 @@ namespace Selvaren.Tests
         [Fact]
         public void ProceduresGiveOutputAndSeveralResultSets()
         {
-            using (SqlStandInProcess sql = new SqlStandInProcess("tests/Selvaren.Tests/procedures.sql"))
+            using (SqlStandInProcess sql = new SqlStandInProcess("004_CalbeVo/sql/calbevo.sql"))
             using (SqlConnection con = new SqlConnection(sql.ConnectionString))
             {
                 con.Open();
-                foreach (var item in new[] { Tuple.Create("نان", 0), Tuple.Create("12", 5), Tuple.Create("شیر", 7) })
+                for (int expected = 1; expected <= 2; expected++)
                 {
-                    SqlCommand cmd = new SqlCommand("item_proc", con) { CommandType = CommandType.StoredProcedure };
-                    cmd.Parameters.AddWithValue("st", 1);
-                    cmd.Parameters.AddWithValue("@name", item.Item1);
-                    cmd.Parameters.AddWithValue("@price", item.Item2);
+                    SqlCommand cmd = new SqlCommand("save_radin", con) { CommandType = CommandType.StoredProcedure };
+                    cmd.Parameters.AddWithValue("@st", 1);
+                    cmd.Parameters.AddWithValue("@tim", new DateTime(2023, 3, 25, 10, 30, 0));
                     SqlParameter id = cmd.Parameters.Add("@id", SqlDbType.Int);
                     id.Direction = ParameterDirection.Output;
                     cmd.ExecuteNonQuery();
-                    Assert.True((int)id.Value > 0);
+                    Assert.Equal(expected, id.Value);
                 }
-                SqlCommand list = new SqlCommand("item_proc", con) { CommandType = CommandType.StoredProcedure };
-                list.Parameters.AddWithValue("st", 2);
+                foreach (var item in new[] { Tuple.Create("نان", 0, 1), Tuple.Create("شیر", 7, 2), Tuple.Create("پنیر", 9, 2) })
+                {
+                    SqlCommand cmd = new SqlCommand("radin_scale", con) { CommandType = CommandType.StoredProcedure };
+                    cmd.Parameters.AddWithValue("st", 17);
+                    cmd.Parameters.AddWithValue("@name", item.Item1);
+                    cmd.Parameters.AddWithValue("@price", item.Item2);
+                    cmd.Parameters.AddWithValue("@Directkey", item.Item3);
+                    cmd.Parameters.AddWithValue("@group_id", 1);
+                    cmd.ExecuteNonQuery();
+                }
+                SqlCommand list = new SqlCommand("radin_scale", con) { CommandType = CommandType.StoredProcedure };
+                list.Parameters.AddWithValue("st", 14);
+                list.Parameters.AddWithValue("@group_id", 1);
                 DataSet ds = new DataSet();
                 new SqlDataAdapter(list).Fill(ds);
                 Assert.Equal(3, ds.Tables.Count);
-                Assert.Equal(new object[] { 3L, "شیر", 7L }, ds.Tables[0].Rows[2].ItemArray);
-                Assert.Equal("نان", ds.Tables[1].Rows.Cast<DataRow>().Single()[0]);
-                Assert.Equal("12", ds.Tables[2].Rows.Cast<DataRow>().Single()[0]);
-                list.Parameters["st"].Value = 3;
-                Assert.Null(list.ExecuteScalar());
+                Assert.Equal(new object[] { "نان", "شیر", "پنیر" }, ds.Tables[0].Rows.Cast<DataRow>().Select(r => r["name"]));
+                Assert.Equal("نان", ds.Tables[1].Rows.Cast<DataRow>().Single()["name"]);
+                Assert.Equal(new object[] { "شیر", "پنیر" }, ds.Tables[2].Rows.Cast<DataRow>().Select(r => r["name"]));
+                Assert.Equal("2023-03-25 10:30:00", new SqlCommand("SELECT tim FROM radin_recipt WHERE id = 2", con).ExecuteScalar());
                 Assert.Throws<SqlException>(() => new SqlCommand("no_such_proc", con) { CommandType = CommandType.StoredProcedure }.ExecuteNonQuery());
             }
         }

@@ -20,10 +20,10 @@ namespace Selvaren.Tests
         public string Address { get; private set; }
         public int Port { get; private set; }
 
-        public DeviceStandInProcess(string invoices, string address = "127.0.0.2")
+        public DeviceStandInProcess(string invoices, string address = "127.0.0.2", int port = 0)
         {
             Address = address;
-            Port = FreePort(address);
+            Port = port > 0 ? port : FreePort(address);
             string file = Path.GetTempFileName();
             File.WriteAllText(file, invoices ?? "");
             _process = StartExe("DeviceStandIn.exe", string.Format("{0} {1} {2}", address, Port, file), _output);

@@ -18,9 +18,13 @@ namespace Selvaren.Tests
         readonly List<string> _output = new List<string>();
         public int Port { get; private set; }
 
-        public SqlStandInProcess(params string[] scripts)
+        public SqlStandInProcess(params string[] scripts) : this(0, scripts)
         {
-            Port = DeviceStandInProcess.FreePort("127.0.0.1");
+        }
+
+        public SqlStandInProcess(int port, params string[] scripts)
+        {
+            Port = port > 0 ? port : DeviceStandInProcess.FreePort("127.0.0.1");
             string db = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
             string dll = Path.Combine(Root, "stubs/SqlServerStandIn/bin/Debug/net10.0/SqlServerStandIn.dll");
             ProcessStartInfo info = new ProcessStartInfo("dotnet", string.Format("\"{0}\" --port {1} --db \"{2}\" --user sa --password Stand1n {3}",
@@ -47,6 +51,8 @@ namespace Selvaren.Tests
         {
             if (!_process.HasExited)
                 _process.Kill();
+            // Pooled connections to this stand-in are dead now.
+            System.Data.SqlClient.SqlConnection.ClearAllPools();
         }
     }
 }

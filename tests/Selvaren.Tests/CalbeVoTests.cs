@@ -1,0 +1,92 @@
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using CalbeVo;
+using Xunit;
+using static Selvaren.Tests.WinFormsDriver;
+
+namespace Selvaren.Tests
+{
+    public class CalbeVoTests
+    {
+        /// <summary>The port of the tests' App.config connection string.</summary>
+        public const int SqlPort = 14339;
+
+        [Fact]
+        public void StartConnectsToMkiiScalesAndSavesTheirReceipts()
+        {
+            using (SqlStandInProcess sql = new SqlStandInProcess(SqlPort, "004_CalbeVo/sql/calbevo.sql"))
+            using (DeviceStandInProcess device = new DeviceStandInProcess(ModelTests.TwoInvoices, "127.0.0.4", 3000))
+            using (WinFormsDriver driver = new WinFormsDriver())
+            {
+                main.radin_scale(7, "@group_nam", "g1");
+                main.radin_scale(16, "@scale_no", 1, "@scale_ip", "127.0.0.4", "@group_id", 1, "@scale_type", 1);
+                main.radin_scale(16, "@scale_no", 2, "@scale_ip", "127.0.0.5", "@group_id", 1, "@scale_type", 1);
+                main.radin_scale(16, "@scale_no", 3, "@scale_ip", "127.0.0.6", "@group_id", 1, "@scale_type", 0);
+                using (master form = new master())
+                {
+                    form.Show();
+                    DataTable lines = null;
+                    Pump(() => (lines = DataAccessTests.Query(sql.ConnectionString, "SELECT r.ip, r.invoiceno, r.sn, d.item_no, d.fi, d.totalprice, d.pluid, d.discount "
+                        + "FROM radin_recipt r JOIN radin_recipt_detail d ON d.id = r.id ORDER BY d.detail_id")).Rows.Count == 3);
+                    Assert.Equal(new object[] { "127.0.0.4", "7", 1001L, 1L, 1L, 37500L, 25000L, 12L }, lines.Rows[0].ItemArray);
+                    Assert.Equal(new object[] { "127.0.0.4", "8", 1002L, 1L, 1L, 25000L, 25000L, 13L }, lines.Rows[2].ItemArray);
+                    Assert.Equal(" ایراد در ایجاد شیی ترازو با ای پی 127.0.0.5\r\nFail", driver.Dialogs.Single());
+                }
+            }
+        }
+
+        [Fact]
+        public void EachMenuItemOpensItsWindowWithTheData()
+        {
+            using (SqlStandInProcess sql = new SqlStandInProcess(SqlPort, "004_CalbeVo/sql/calbevo.sql"))
+            using (WinFormsDriver driver = new WinFormsDriver())
+            using (master form = new master())
+            {
+                form.Show();
+                ClickMenu(form, "تعریف ترازو", "گروهای ترازو");
+                Form groups = Application.OpenForms["add_group"];
+                Click(groups, "button1");
+                Find<TextBox>(groups, "txt_group_nam").Text = "میوه";
+                Click(groups, "button1");
+                Assert.Equal(new object[] { "میوه" }, Column(groups, "dg_group", "group_nam"));
+
+                ClickMenu(form, "تعریف ترازو", "ترازوها");
+                Form scales = Application.OpenForms["scales"];
+                Find<TextBox>(scales, "txt_scale_no").Text = "4";
+                Find<TextBox>(scales, "txt_scale_ip").Text = "127.0.0.7";
+                Click(scales, "button1");
+                Find<ComboBox>(scales, "cmb_group").SelectedIndex = 0;
+                Find<ComboBox>(scales, "cmb_type").SelectedIndex = 1;
+                Click(scales, "button1");
+                Assert.Equal(new object[] { "127.0.0.7", "میوه", 1L }, new[] { "scale_ip", "group_nam", "scale_type" }.Select(c => Column(scales, "dg_scales", c).Single()));
+
+                ClickMenu(form, "تعریف ترازو", "تعریف کالا");
+                ClickMenu(form, "تعریف ترازو", "تعریف کالا");
+                Form[] items = Application.OpenForms.Cast<Form>().Where(f => f.Name == "prc_new").ToArray();
+                Assert.Equal(2, items.Length);
+                Find<TextBox>(items[1], "txt_name").Text = "سیب";
+                Find<TextBox>(items[1], "txt_Directkey").Text = "5";
+                Find<TextBox>(items[1], "txt_price").Text = "25000";
+                Find<ComboBox>(items[1], "cmb_utype").SelectedIndex = 1;
+                Find<ComboBox>(items[1], "cmb_group").SelectedIndex = 0;
+                Click(items[1], "button1");
+                Assert.Equal("", Find<TextBox>(items[1], "txt_name").Text);
+
+                ClickMenu(form, "تنظیم اطلاعات ترازو", "لیست");
+                Form list = Application.OpenForms["scale_set_data"];
+                Choose(list, "cmb_group", 0);
+                Assert.Equal(new object[] { "سیب" }, Column(list, "dg_set", "name"));
+
+                ClickMenu(form, "گزارش کالا");
+                Assert.Equal(new object[] { 25000L }, Column(Application.OpenForms["kala_list"], "dg_kala", "price"));
+                ClickMenu(form, "تنظیم اطلاعات ترازو", "ارسال اطلاعات");
+                Assert.Equal("میوه", Find<ComboBox>(Application.OpenForms["scale_send_data"], "cmb_group").Items.Cast<DataRowView>().Single()["group_nam"]);
+
+                Assert.Equal(new[] { "لطفا نام گروه را وارد کنید", "لطفا شماره، آی پی و گروه ترازو را وارد کنید" }, driver.Dialogs);
+                ClickMenu(form, "خروج");
+                Assert.True(form.IsDisposed || !form.Visible);
+            }
+        }
+    }
+}
