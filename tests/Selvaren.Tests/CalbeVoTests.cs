@@ -88,5 +88,60 @@ namespace Selvaren.Tests
                 Assert.True(form.IsDisposed || !form.Visible);
             }
         }
+
+        [Fact]
+        public void SendingAGroupReachesItsScalesOrStopsAtACheck()
+        {
+            using (SqlStandInProcess sql = new SqlStandInProcess(SqlPort, "004_CalbeVo/sql/calbevo.sql"))
+            using (DeviceStandInProcess radin = new DeviceStandInProcess(null, "127.0.0.8", 3000))
+            using (DeviceStandInProcess mkii = new DeviceStandInProcess(null, "127.0.0.9", 3000))
+            using (WinFormsDriver driver = new WinFormsDriver())
+            {
+                main.radin_scale(7, "@group_nam", "g1");
+                main.radin_scale(16, "@scale_no", 1, "@scale_ip", "127.0.0.8", "@group_id", 1, "@scale_type", 0);
+                main.radin_scale(16, "@scale_no", 2, "@scale_ip", "127.0.0.9", "@group_id", 1, "@scale_type", 1);
+                main.radin_scale(16, "@scale_no", 3, "@scale_ip", "127.0.0.10", "@group_id", 1, "@scale_type", 0);
+                main.radin_scale(17, "@name", "سیب", "@barcod", "1001", "@Directkey", 1, "@price", 25000, "@utype", 0, "@group_id", 1);
+                main.radin_scale(17, "@name", "نان", "@barcod", "1002", "@Directkey", 1001, "@price", 5000, "@utype", 1, "@group_id", 1);
+                string[][] checks =
+                {
+                    new[] { "صفر", "0", "1", "11" }, new[] { "تکراری", "5", "2", "12" }, new[] { "تکراری", "5", "2", "13" },
+                    new[] { "بی بارکد", "5", "3", "" }, new[] { "حرفی", "5", "4", "12a" }, new[] { "منفی", "5", "5", "-14" }
+                };
+                foreach (string[] item in checks)
+                    main.radin_scale(17, "@name", item[0], "@barcod", item[3], "@Directkey", 7, "@price", int.Parse(item[1]), "@utype", 1, "@group_id", int.Parse(item[2]) + 1);
+                for (int group = 2; group <= 6; group++)
+                    main.radin_scale(7, "@group_nam", "g" + group);
+                using (master form = new master())
+                {
+                    form.Show();
+                    ClickMenu(form, "تنظیم اطلاعات ترازو", "ارسال اطلاعات");
+                    Form send = Application.OpenForms["scale_send_data"];
+                    Choose(send, "cmb_group", 0);
+                    Click(send, "button1");
+                    string mkiiItem = "127.0.0.9:3000 <- 114|1|1|سیب|25000|W|1001|N|0|0|1|0|10|0|0|0";
+                    Pump(() => mkii.Output.Contains(mkiiItem));
+                    Assert.Contains(mkiiItem, mkii.Output);
+                    Assert.Contains("127.0.0.8:3000 <- 100|1|1|سیب|25000|0|2584589652145|0000000000", radin.Output);
+                    Assert.Contains("127.0.0.8:3000 <- 116|2|1001|نان|5000|1|2584589652145|0000000000", radin.Output);
+                    Assert.Single(mkii.Output, l => l.StartsWith("127.0.0.9:3000 <- 118"));
+                    Assert.DoesNotContain(mkii.Output, l => l.Contains("نان"));
+                    Assert.Equal("ارسال اطلاعات به این ترازوها انجام نشد:\r\n127.0.0.10", driver.Dialogs.Single());
+                    for (int group = 1; group <= 5; group++)
+                    {
+                        Choose(send, "cmb_group", group);
+                        Click(send, "button1");
+                    }
+                    Assert.Equal(new[]
+                    {
+                        "به دلیل صفر بودن قیمت این کالاها امکان ارسال لیست به ترازوها وجود ندارد|صفر",
+                        "به دلیل تکراری بودن کالاهای زیر در لیست امکان ارسال اطلاعات وجود ندارد|تکراری,تکراری",
+                        "به دلیل تعریف نشدن بارکد کالاهای زیر امکان ارسال اطلاعات وجود ندارد|بی بارکد",
+                        "به دلیل عدد نبودن بارکد کالاهای زیر امکان ارسال اطلاعات وجود ندارد|حرفی",
+                        "به دلیل منفی بودن بارکد لیست کالاهای زیر امکان ارسال اطلاعات وجود ندارد|منفی"
+                    }, driver.Dialogs.Skip(1));
+                }
+            }
+        }
     }
 }
