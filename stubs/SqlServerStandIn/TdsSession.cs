@@ -163,7 +163,8 @@ namespace SqlServerStandIn
             List<RpcParameter> parameters = new List<RpcParameter>();
             while (r.Position < message.Length && message[r.Position] != 0xFF && message[r.Position] != 0x80)
             {
-                RpcParameter p = new RpcParameter { Name = r.Ucs2(r.Byte()) };
+                string name = r.Ucs2(r.Byte());
+                RpcParameter p = new RpcParameter { Name = name == "" || name.StartsWith("@") ? name : "@" + name };
                 p.Output = (r.Byte() & 0x01) != 0;
                 int typeStart = r.Position;
                 TypeInfo type = r.TypeInfo();
@@ -176,7 +177,7 @@ namespace SqlServerStandIn
             {
                 Dictionary<string, object> variables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
                 foreach (RpcParameter p in parameters.Where(p => p.Name != ""))
-                    variables[p.Name.StartsWith("@") ? p.Name : "@" + p.Name] = p.Value;
+                    variables[p.Name] = p.Value;
                 List<Result> results = procedure.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase)
                     ? _engine.RunBatch((string)parameters[0].Value, variables)
                     : _engine.CallProcedure(procedure, variables);
@@ -184,7 +185,7 @@ namespace SqlServerStandIn
                 w.Byte(0x79); w.Int(0);
                 for (int i = 0; i < parameters.Count; i++)
                     if (parameters[i].Output)
-                        w.ReturnValue(i, parameters[i].Name, parameters[i].TypeInfo, variables[parameters[i].Name.StartsWith("@") ? parameters[i].Name : "@" + parameters[i].Name]);
+                        w.ReturnValue(i, parameters[i].Name, parameters[i].TypeInfo, variables[parameters[i].Name]);
                 w.Done(0xFE, 0, 0);
             }
             catch (Exception e)
