@@ -27,10 +27,6 @@ namespace Selvaren.Model
                 if (adapter.NetworkInterfaceType == NetworkInterfaceType.Ethernet
                     || adapter.NetworkInterfaceType == NetworkInterfaceType.Wireless80211)
                 {
-                    // A single instance is shared by every address of this adapter. A second
-                    // address overwrites the fields and adds the same object again, so both list
-                    // entries show the last address.
-                    netAdapterInfo fNetAdapterInfo = new netAdapterInfo();
                     IPInterfaceProperties ipProperties = adapter.GetIPProperties();
                     foreach (UnicastIPAddressInformation ip in ipProperties.UnicastAddresses)
                     {
@@ -38,6 +34,7 @@ namespace Selvaren.Model
                         // read below is never null.
                         if (ip.IPv4Mask != null && ip.Address.AddressFamily == AddressFamily.InterNetwork)
                         {
+                            netAdapterInfo fNetAdapterInfo = new netAdapterInfo();
                             fNetAdapterInfo.IP = ip.Address.ToString();
                             // Only the first gateway is kept. The value is empty when no gateway
                             // is set.

@@ -112,5 +112,24 @@ namespace Selvaren.Tests
             foreach (netAdapterInfo adapter in netAdapterInfo.GetAdapterList())
                 Assert.Equal(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.IPAddress.Parse(adapter.IP).AddressFamily);
         }
+
+        /// <summary>An adapter with two IPv4 addresses, made in a network namespace of its own (needs root).</summary>
+        [Fact]
+        public void AdapterListKeepsEachAddress()
+        {
+            string script = "ip link add d0 type veth peer name d1 && ip addr add 127.0.0.2/8 dev d0 && ip addr add 127.0.0.3/8 dev d0 && "
+                + "csharp -r:'" + typeof(netAdapterInfo).Assembly.Location + "' -e 'foreach (var a in Selvaren.Model.netAdapterInfo.GetAdapterList()) print(a.IP);'";
+            System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("unshare", "-n sh -c \"" + script + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            };
+            using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(info))
+            {
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                Assert.Equal(new[] { "127.0.0.2", "127.0.0.3" }, output.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries));
+            }
+        }
     }
 }
