@@ -32,7 +32,7 @@ namespace Selvaren.Tests
 
         static readonly Random Ports = new Random();
 
-        /// <summary>A free port below 32768: the workstation list reads its ports as Int16.</summary>
+        /// <summary>A free port below 32768, clear of the ephemeral ports.</summary>
         public static int FreePort(string address)
         {
             while (true)

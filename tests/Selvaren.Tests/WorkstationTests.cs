@@ -47,5 +47,15 @@ namespace Selvaren.Tests
                 Assert.Equal("127.0.0.3:" + port, ws.FullAddress);
             }
         }
+
+        /// <summary>The packet timeout counts whole seconds, past the first minute too.</summary>
+        [Fact]
+        public void ElapsedTimerCountsMinutes()
+        {
+            Timing.ElapsedTimer timer = new Timing.ElapsedTimer();
+            typeof(Timing.ElapsedTimer).GetField("_startTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(timer, System.DateTime.Now.AddSeconds(-75));
+            Assert.InRange(timer.ElapsedSeconds(), 75, 76);
+        }
     }
 }

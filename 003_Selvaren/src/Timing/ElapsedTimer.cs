@@ -4,9 +4,9 @@ namespace Timing
     {
         private System.DateTime _startTime;
         /// <summary>
-        /// Seconds is only the seconds part of the span, so 75 seconds elapsed reads as 15.
+        /// Whole seconds since Restart, minutes included.
         /// </summary>
-        internal int ElapsedSeconds() { return System.DateTime.Now.Subtract(_startTime).Seconds; }
+        internal int ElapsedSeconds() { return (int)System.DateTime.Now.Subtract(_startTime).TotalSeconds; }
         internal void Restart() { _startTime = System.DateTime.Now; }
     }
 }

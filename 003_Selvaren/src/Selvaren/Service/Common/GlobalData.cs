@@ -60,10 +60,12 @@ namespace Selvaren.Service.Common
         /// </summary>
         private static string getRegistryKey(string key)
         {
-            RegistryKey registry_key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Selvaren");
-            if (registry_key == null)
-                return "";
-            return registry_key.GetValue(key, "").ToString();
+            using (RegistryKey registry_key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Selvaren"))
+            {
+                if (registry_key == null)
+                    return "";
+                return registry_key.GetValue(key, "").ToString();
+            }
         }
 
         #region Getting and Setting

@@ -105,20 +105,21 @@ namespace Selvaren.Service.Common
             {
                 if (!File.Exists(this.WorkstationListPath))
                     return true;
-                StreamReader reader = new StreamReader(this.WorkstationListPath);
-                XmlReaderSettings settings = new XmlReaderSettings();
-                // DTDs and external resolution are turned off so the file cannot pull in outside
-                // content.
-                settings.DtdProcessing = DtdProcessing.Prohibit;
-                settings.XmlResolver = null;
-                XmlReader xml_reader = XmlReader.Create(reader, settings);
-                XmlSerializer serializer = new XmlSerializer(typeof(List<WorkstationNode>));
-                List<WorkstationNode> workstation_list = (List<WorkstationNode>)serializer.Deserialize(xml_reader);
-                foreach (WorkstationNode item in workstation_list)
+                using (StreamReader reader = new StreamReader(this.WorkstationListPath))
                 {
-                    AddWorkstation(item.IP, item.Port);
+                    XmlReaderSettings settings = new XmlReaderSettings();
+                    // DTDs and external resolution are turned off so the file cannot pull in outside
+                    // content.
+                    settings.DtdProcessing = DtdProcessing.Prohibit;
+                    settings.XmlResolver = null;
+                    XmlReader xml_reader = XmlReader.Create(reader, settings);
+                    XmlSerializer serializer = new XmlSerializer(typeof(List<WorkstationNode>));
+                    List<WorkstationNode> workstation_list = (List<WorkstationNode>)serializer.Deserialize(xml_reader);
+                    foreach (WorkstationNode item in workstation_list)
+                    {
+                        AddWorkstation(item.IP, item.Port);
+                    }
                 }
-                reader.Close();
                 return true;
             }
             catch (Exception)
@@ -190,7 +191,7 @@ namespace Selvaren.Service.Common
         {
             string[] p = workstation_string_list.Split(new char[] { ';', ',', ':' }, System.StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < p.Length / 2; i++)
-                this.AddWorkstation(p[i * 2], System.Convert.ToInt16(p[i * 2 + 1]));
+                this.AddWorkstation(p[i * 2], System.Convert.ToInt32(p[i * 2 + 1]));
         }
     }
 }
