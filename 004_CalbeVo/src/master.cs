@@ -397,12 +397,12 @@ namespace CalbeVo
             catch (SqlException f)
             {
                 MessageBox.Show(f.Message);
-
+                return;
             }
             catch (Exception f)
             {
                 MessageBox.Show(f.Message);
-
+                return;
             }
             finally
             {
@@ -469,6 +469,9 @@ namespace CalbeVo
             string str_invoiceno = invoiceno.ToString();
             int invoiceserialno = Convert.ToInt32(obj.header.InvoiceSerialNo.ToString());
             int radin_id = save_recipt(str_ip, invoicedat, invoicetim, str_invoiceno, invoiceserialno);
+            // 0: the header was not saved (its error is shown), so no line is saved either.
+            if (radin_id == 0)
+                return;
             // Line numbers restart at 1 for every receipt.
             int item_no = 0;
             foreach (InvoiceDetail item in obj.details)
@@ -478,9 +481,7 @@ namespace CalbeVo
                 int price = (int)item.UnitPrice;
                 int totalprice = (int)item.TotalPrice;
                 int PluId = item.PluId;
-                // The cast truncates toward zero, so a fractional amount such as 1.75 is stored as
-                // 1.
-                int Amount = (int)(item.Amount);
+                double Amount = item.Amount;
                 int cach = 0;
                 double discount = 0;
                 // PLU 87 gets cach 0 and every other PLU gets 1. The discount value is passed on
@@ -496,7 +497,7 @@ namespace CalbeVo
                     discount = item.Discount;
                 }
 
-                save_detail(radin_id, item_no, itemName, Amount, totalprice, price, PluId, cach, discount);
+                save_detail(radin_id, item_no, itemName, price, totalprice, PluId, (int)discount, cach, Amount);
 
             }
 
@@ -560,11 +561,9 @@ namespace CalbeVo
              SqlConnection con = new SqlConnection(CalbeVo.main.ConString());
             SqlCommand cmd = new SqlCommand();
             cmd.Connection = con;
-            // Opening happens outside the try, so a connection failure is not caught here and
-            // propagates to the caller.
-            con.Open();
             try
             {
+                con.Open();
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = "save_radin";
                 cmd.Parameters.AddWithValue("@st", 1);

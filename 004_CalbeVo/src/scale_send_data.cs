@@ -96,8 +96,7 @@ namespace CalbeVo
                 number = _number;
                 priceFactor = _priceFactor;
                 textG = _textG;
-                // Every item built through this constructor gets the same fixed barcode. No row
-                // value is read for it.
+                // A fixed barcode until GetItems sets the row's own.
                 barcode = "2584589652145";
             }
         }
@@ -208,6 +207,8 @@ namespace CalbeVo
                 string logsPath = string.Empty;
                 foreach (System.Data.DataRow rowData in dtScales.Rows)
                 {
+                    // An empty address stays empty; it is not the previous row's.
+                    IpAddress = string.Empty;
                     if (dtScales.TableName == "Scales")
                     {
                         // A failed int.TryParse writes 0, not the previous value. A non-numeric
@@ -286,9 +287,10 @@ namespace CalbeVo
                 {
                     int.TryParse(Convert.ToString(rowData["Code"]), out code);
                     int.TryParse(Convert.ToString(rowData["DirectKey"]), out directKey);
-                    // Code, direct key and price fall to 0 when unparsable. An empty Name repeats
-                    // the previous row's name.
+                    // Code, direct key and price fall to 0 when unparsable. An empty Name stays
+                    // empty; it is not the previous row's.
                     double.TryParse(Convert.ToString(rowData["Price"]), out price);
+                    name = string.Empty;
                     if (!string.IsNullOrEmpty(Convert.ToString(rowData["Name"])))
                     {
                         name = Convert.ToString(rowData["Name"]);
@@ -297,6 +299,7 @@ namespace CalbeVo
                      // null utype aborts the whole list.
                      type = Convert.ToInt32(rowData["utype"]);
                     dItem = new DibalItem(code, directKey, price, name, type, section, expiryDate, alterPrice, number, priceFactor, textG);
+                    dItem.barcode = Convert.ToString(rowData["barcod"]);
                     liste.Add(dItem);
                     tItem = (DibalItem[])liste.ToArray(typeof(DibalItem));
                 }
@@ -591,7 +594,7 @@ namespace CalbeVo
         /// blocking check runs in turn, and the first non-empty one opens a list dialog and stops.
         /// Only one category of problem items is shown per attempt.
         /// </summary>
-        private void button1_Click(object sender, EventArgs e)
+        private async void button1_Click(object sender, EventArgs e)
         {
             if (cmb_group.SelectedIndex == -1)
             {
@@ -747,17 +750,26 @@ namespace CalbeVo
                 this.lblStatus.Refresh();
                 int numberScales = item_ds.Tables.Count;
                 // The first scale table goes to main.send_data_to_radin and the second to
-                // send_to_mkii.sent. Each is skipped when empty.
-                if (g_ds.Tables[0].Rows.Count > 0)
+                // send_to_mkii.sent. Each is skipped when empty. The button comes back even when
+                // a send throws.
+                try
                 {
-                    main.send_data_to_radin(g_ds.Tables[0], item_ds.Tables[0]);
+                    if (g_ds.Tables[0].Rows.Count > 0)
+                    {
+                        main.send_data_to_radin(g_ds.Tables[0], item_ds.Tables[0]);
+                    }
+                    if (g_ds.Tables[1].Rows.Count > 0)
+                    {
+                        string failed = await send_to_mkii.sent(g_ds.Tables[1], item_ds.Tables[0]);
+                        if (failed != "")
+                            MessageBox.Show("ارسال اطلاعات به این ترازوها انجام نشد:\r\n" + failed, "");
+                    }
+                    this.lblStatus.Text = "اطلاعات ارسال شد";
                 }
-                if (g_ds.Tables[1].Rows.Count > 0)
+                finally
                 {
-                    send_to_mkii.sent(g_ds.Tables[1], item_ds.Tables[0]);
+                    this.button1.Enabled = true;
                 }
-                this.lblStatus.Text = "اطلاعات ارسال شد";
-                this.button1.Enabled = true;
             }
         }
 
@@ -817,11 +829,16 @@ namespace CalbeVo
             this.lblStatus.Refresh();
             // showWindow 0 and closeTime TIMEOUT (10) are passed through. The reply string drives
             // UpdateResultTable.
-            result = ItemsSend(Scales, Scales.Length, Items, Items.Length, 0, TIMEOUT);
-            this.lblStatus.Text = "اطلاعات ارسال شد";
-            UpdateResultTable(result, Scales);
-
-            this.button1.Enabled = true;
+            try
+            {
+                result = ItemsSend(Scales, Scales.Length, Items, Items.Length, 0, TIMEOUT);
+                this.lblStatus.Text = "اطلاعات ارسال شد";
+                UpdateResultTable(result, Scales);
+            }
+            finally
+            {
+                this.button1.Enabled = true;
+            }
         }
 
         protected override void Dispose(bool disposing)

@@ -3,13 +3,18 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.Data.Odbc;
+using System.Threading.Tasks;
 using MKII.Model;
 using MKII.Net;
 namespace CalbeVo
 {
     class send_to_mkii
     {
-        public async static void sent(DataTable scale, DataTable kala)
+        /// <summary>
+        /// Returns the addresses of the scales that failed, each followed by a line break; empty
+        /// when all took the date, time and items.
+        /// </summary>
+        public async static Task<string> sent(DataTable scale, DataTable kala)
         {
             int i ;List<Plu> pluList = new List<Plu>();
                     for (i=0;i< kala.Rows.Count;i++)
@@ -38,20 +43,28 @@ namespace CalbeVo
                         pluList.Add(plu);
                     }
             
-            // This time is read once, so later scales are set to a time that lags by the earlier
-            // sends.
-            DateTime datetime = DateTime.Now;
             string scale_ip;
+            string failed = "";
                     for (i = 0; i < scale.Rows.Count; i++)
                         {
                         scale_ip = scale.Rows[i]["scale_ip"].ToString().Trim();
-                        // Scales are handled one after another, so an exception on one stops all
-                        // the scales after it.
-                        var dateResponse = await NetworkManager.GetScaleByIP(scale_ip).UpdateDateTimeAsync(datetime);
-                        // Only products with a key slot up to 1000 are sent. The filter runs again
-                        // for each scale.
-                        var pluResponse = await NetworkManager.GetScaleByIP(scale_ip).SendPluAllAsync(pluList.Where(x => x.Memory <= 1000).ToList(), null);
+                        // Scales are handled one after another; one that fails is noted and the
+                        // next is still sent to. Each gets the time at its own turn.
+                        try
+                        {
+                            var dateResponse = await NetworkManager.GetScaleByIP(scale_ip).UpdateDateTimeAsync(DateTime.Now);
+                            // Only products with a key slot up to 1000 are sent. The filter runs again
+                            // for each scale.
+                            var pluResponse = await NetworkManager.GetScaleByIP(scale_ip).SendPluAllAsync(pluList.Where(x => x.Memory <= 1000).ToList(), null);
+                            if (dateResponse != CommandResult.Success || pluResponse != CommandResult.Success)
+                                failed += scale_ip + "\r\n";
+                        }
+                        catch (Exception)
+                        {
+                            failed += scale_ip + "\r\n";
+                        }
                     }
+            return failed;
     }
 }
 }

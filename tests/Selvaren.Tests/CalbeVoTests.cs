@@ -27,11 +27,37 @@ namespace Selvaren.Tests
                 {
                     form.Show();
                     DataTable lines = null;
-                    Pump(() => (lines = DataAccessTests.Query(sql.ConnectionString, "SELECT r.ip, r.invoiceno, r.sn, d.item_no, d.fi, d.totalprice, d.pluid, d.discount "
+                    Pump(() => (lines = DataAccessTests.Query(sql.ConnectionString, "SELECT r.ip, r.invoiceno, r.sn, d.item_no, d.fi, d.totalprice, d.pluid, d.discount, d.Weight_quantity "
                         + "FROM radin_recipt r JOIN radin_recipt_detail d ON d.id = r.id ORDER BY d.detail_id")).Rows.Count == 3);
-                    Assert.Equal(new object[] { "127.0.0.4", "7", 1001L, 1L, 1L, 37500L, 25000L, 12L }, lines.Rows[0].ItemArray);
-                    Assert.Equal(new object[] { "127.0.0.4", "8", 1002L, 1L, 1L, 25000L, 25000L, 13L }, lines.Rows[2].ItemArray);
+                    Assert.Equal(new object[] { "127.0.0.4", "7", 1001L, 1L, 25000L, 37500L, 12L, 0L, 1.5 }, lines.Rows[0].ItemArray);
+                    Assert.Equal(new object[] { "127.0.0.4", "8", 1002L, 1L, 25000L, 25000L, 13L, 0L, 1.0 }, lines.Rows[2].ItemArray);
                     Assert.Equal(" ایراد در ایجاد شیی ترازو با ای پی 127.0.0.5\r\nFail", driver.Dialogs.Single());
+                }
+            }
+        }
+
+        [Fact]
+        public void WithoutTheDatabaseTheStartGoesOnAndNoReceiptLineIsSaved()
+        {
+            using (WinFormsDriver driver = new WinFormsDriver())
+            {
+                using (master form = new master())
+                    form.Show();
+                Assert.Equal(2, driver.Dialogs.Count);
+                // The pool would go on failing fast for a while after the refused connections.
+                System.Data.SqlClient.SqlConnection.ClearAllPools();
+                using (SqlStandInProcess sql = new SqlStandInProcess(SqlPort, "004_CalbeVo/sql/calbevo.sql"))
+                using (DeviceStandInProcess device = new DeviceStandInProcess(ModelTests.TwoInvoices, "127.0.0.12", 3000))
+                {
+                    main.radin_scale(16, "@scale_no", 1, "@scale_ip", "127.0.0.12", "@group_id", 1, "@scale_type", 1);
+                    DataAccessTests.Query(sql.ConnectionString, "DROP TABLE radin_recipt");
+                    using (master form = new master())
+                    {
+                        form.Show();
+                        Pump(() => driver.Dialogs.Count == 4);
+                        Assert.Equal(4, driver.Dialogs.Count);
+                        Assert.Empty(DataAccessTests.Query(sql.ConnectionString, "SELECT * FROM radin_recipt_detail").Rows);
+                    }
                 }
             }
         }
@@ -101,6 +127,7 @@ namespace Selvaren.Tests
                 main.radin_scale(16, "@scale_no", 1, "@scale_ip", "127.0.0.8", "@group_id", 1, "@scale_type", 0);
                 main.radin_scale(16, "@scale_no", 2, "@scale_ip", "127.0.0.9", "@group_id", 1, "@scale_type", 1);
                 main.radin_scale(16, "@scale_no", 3, "@scale_ip", "127.0.0.10", "@group_id", 1, "@scale_type", 0);
+                main.radin_scale(16, "@scale_no", 0, "@scale_ip", "127.0.0.11", "@group_id", 1, "@scale_type", 1);
                 main.radin_scale(17, "@name", "سیب", "@barcod", "1001", "@Directkey", 1, "@price", 25000, "@utype", 0, "@group_id", 1);
                 main.radin_scale(17, "@name", "نان", "@barcod", "1002", "@Directkey", 1001, "@price", 5000, "@utype", 1, "@group_id", 1);
                 string[][] checks =
@@ -120,13 +147,13 @@ namespace Selvaren.Tests
                     Choose(send, "cmb_group", 0);
                     Click(send, "button1");
                     string mkiiItem = "127.0.0.9:3000 <- 114|1|1|سیب|25000|W|1001|N|0|0|1|0|10|0|0|0";
-                    Pump(() => mkii.Output.Contains(mkiiItem));
+                    Pump(() => Find<Button>(send, "button1").Enabled);
                     Assert.Contains(mkiiItem, mkii.Output);
-                    Assert.Contains("127.0.0.8:3000 <- 100|1|1|سیب|25000|0|2584589652145|0000000000", radin.Output);
-                    Assert.Contains("127.0.0.8:3000 <- 116|2|1001|نان|5000|1|2584589652145|0000000000", radin.Output);
+                    Assert.Contains("127.0.0.8:3000 <- 100|1|1|سیب|25000|0|1001|0000000000", radin.Output);
+                    Assert.Contains("127.0.0.8:3000 <- 116|2|1001|نان|5000|1|1002|0000000000", radin.Output);
                     Assert.Single(mkii.Output, l => l.StartsWith("127.0.0.9:3000 <- 118"));
                     Assert.DoesNotContain(mkii.Output, l => l.Contains("نان"));
-                    Assert.Equal("ارسال اطلاعات به این ترازوها انجام نشد:\r\n127.0.0.10", driver.Dialogs.Single());
+                    Assert.Equal(new[] { " ایراد در ایجاد شیی ترازو با ای پی 127.0.0.11\r\nFail", "ارسال اطلاعات به این ترازوها انجام نشد:\r\n127.0.0.10", "ارسال اطلاعات به این ترازوها انجام نشد:\r\n127.0.0.11\r\n" }, driver.Dialogs);
                     for (int group = 1; group <= 5; group++)
                     {
                         Choose(send, "cmb_group", group);
@@ -139,7 +166,7 @@ namespace Selvaren.Tests
                         "به دلیل تعریف نشدن بارکد کالاهای زیر امکان ارسال اطلاعات وجود ندارد|بی بارکد",
                         "به دلیل عدد نبودن بارکد کالاهای زیر امکان ارسال اطلاعات وجود ندارد|حرفی",
                         "به دلیل منفی بودن بارکد لیست کالاهای زیر امکان ارسال اطلاعات وجود ندارد|منفی"
-                    }, driver.Dialogs.Skip(1));
+                    }, driver.Dialogs.Skip(3));
                 }
             }
         }

@@ -18,6 +18,9 @@ namespace Selvaren.Tests
 
         public WinFormsDriver()
         {
+            // The stand-ins' output is read on pool threads, and Mono adds pool threads slowly: the
+            // MKII send's tasks would wait behind them.
+            ThreadPool.SetMinThreads(64, 64);
             _timer.Tick += (s, e) =>
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
