@@ -56,9 +56,8 @@ namespace Selvaren.CMP
 						{//set column name as field of DataRow
 							strValue = GetColumnName(c);
 
-							// A cell whose letter has no matching header column throws, and the
-							// catch turns the whole read into null.
-							if (strValue == string.Empty)
+							// A cell whose letter has no matching header column is left out.
+							if (!dt.Columns.Contains(strValue))
 								continue;
 							
 							newRow[strValue] = GetCellValue(spreadSheetDocument, c);
@@ -94,38 +93,46 @@ namespace Selvaren.CMP
 			if (dt == null)
 				return false;
 
-			//Transform header column to pre-defined name
-			TransformHeader(dt);
-
-
-			// The list is cleared only after the file read succeeds, so a failed read leaves it
-			// unchanged.
-			pluList.Clear();
-			foreach (DataRow row in dt.Rows)
+			// A header row without an expected letter, or a row whose number does not convert,
+			// returns false; the list is cleared only after the header is read, so then it is
+			// unchanged, or holds the rows before the one that failed.
+			try
 			{
-				netPLU plu = netPLU.EmptyPLU();
-				plu.memory = Convert.ToInt32(row["貨號"]);
-				plu.prod_id = Convert.ToInt32(row["條碼"]);
-				plu.price = Convert.ToInt32(row["單價"]);
-				plu.name = row["品名"].ToString();
-				plu.barcode = row["快捷碼"].ToString();
-				plu.attrib = (byte)'N';
-				string unit = row["單位"].ToString();
-				// Any unit other than W or Q, including an empty one, falls back to A, the
-				// per-piece unit.
-				if (unit == "W")
+				//Transform header column to pre-defined name
+				TransformHeader(dt);
+
+
+				pluList.Clear();
+				foreach (DataRow row in dt.Rows)
 				{
-					plu.unit = (byte)'W';
+					netPLU plu = netPLU.EmptyPLU();
+					plu.memory = Convert.ToInt32(row["貨號"]);
+					plu.prod_id = Convert.ToInt32(row["條碼"]);
+					plu.price = Convert.ToInt32(row["單價"]);
+					plu.name = row["品名"].ToString();
+					plu.barcode = row["快捷碼"].ToString();
+					plu.attrib = (byte)'N';
+					string unit = row["單位"].ToString();
+					// Any unit other than W or Q, including an empty one, falls back to A, the
+					// per-piece unit.
+					if (unit == "W")
+					{
+						plu.unit = (byte)'W';
+					}
+					else if (unit == "Q")
+					{
+						plu.unit = (byte)'Q';
+					}
+					else
+					{	//如果沒有單位, 預設為件
+						plu.unit = (byte)'A';
+					}
+					pluList.Add(plu);
 				}
-				else if (unit == "Q")
-				{
-					plu.unit = (byte)'Q';
-				}
-				else
-				{	//如果沒有單位, 預設為件
-					plu.unit = (byte)'A';
-				}
-				pluList.Add(plu);
+			}
+			catch (Exception)
+			{
+				return false;
 			}
 
 			return true;
@@ -151,8 +158,8 @@ namespace Selvaren.CMP
 		static string GetCellValue(SpreadsheetDocument document, Cell cell)
 		{
 			SharedStringTablePart stringTablePart = document.WorkbookPart.SharedStringTablePart;
-			// A cell with no value element gives a null CellValue here.
-			string value = cell.CellValue.InnerXml;
+			// A cell with no value element gives null, as a missing cell does.
+			string value = cell.CellValue?.InnerXml;
 
 			if (cell.DataType != null && cell.DataType.Value == CellValues.SharedString)
 			{

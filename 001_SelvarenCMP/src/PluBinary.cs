@@ -37,28 +37,33 @@ namespace Selvaren.CMP
 					return CommandResult.CR_INVALID_PARAMETER;
 				
 				pluList.Clear();
-				// Each 512-byte block is decoded on its own, so a record that spans two blocks is
-				// split and then fails to match.
-				while (br.Read(buffer, 0, 512) > 0)
+				// Each 512-byte block is decoded in turn; the unfinished last piece of a block is
+				// put before the next one, so a record that spans two blocks stays whole.
+				int count;
+				int first = 1;
+				string rest = "";
+				while ((count = br.Read(buffer, 0, 512)) > 0)
 				{
-					// This uses code page 1256. The stream offers no character boundaries, so a
-					// fixed 512-byte block is decoded as is.
-					string linedata = Encoding.GetEncoding(1256).GetString(buffer);
+					// This uses code page 1256, one byte a character, so only the bytes read are
+					// decoded.
+					string linedata = rest + Encoding.GetEncoding(1256).GetString(buffer, 0, count);
 					//Total lines
 					string[] lines = linedata.Split('\n');
 					
 					//last line is empty
-					if (lines.Length <= 2) //第1行是標頭, 最後一行是空白行, 少於1行表示沒有資料
+					if (first == 1 && lines.Length <= 2) //第1行是標頭, 最後一行是空白行, 少於1行表示沒有資料
 						break;
-					// Every block skips its first line as a header and its last piece as a blank
-					// line, not only the first block.
-					for (int i = 1; i < lines.Length - 1; i++)
+					// Only the first block starts with the header line.
+					for (int i = first; i < lines.Length - 1; i++)
 					{
 						netPLU item = ParsePLUData(lines[i]);
 						
-						// Lines that do not match are added as null entries.
-						pluList.Add(item);
+						// Lines that do not match are left out.
+						if (item != null)
+							pluList.Add(item);
                     }
+					rest = lines[lines.Length - 1];
+					first = 0;
 				}
 										
 				return CommandResult.CR_SUCCESS;

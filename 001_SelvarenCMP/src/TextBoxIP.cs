@@ -37,9 +37,8 @@ namespace Selvaren.CMP
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void OnTextChanged(EventArgs e)
 		{
-			// This only checks for four dotted groups of 1 to 3 digits. It is unanchored and
-			// allows octets above 255, e.g. 999.1.1.1.
-			IsValid = Regex.Match(this.Text, @"\d{1,3}\.\d{1,3}\.\d{1,3}\.\d{1,3}").Success;
+			// The whole text must be four dotted numbers from 0 to 255.
+			IsValid = Regex.Match(this.Text, @"^((25[0-5]|2[0-4]\d|1?\d?\d)\.){3}(25[0-5]|2[0-4]\d|1?\d?\d)$").Success;
 
 			// A red background marks text that fails the check above.
 			this.BackColor = (IsValid) ? Color.White : Color.Red;            

@@ -74,11 +74,15 @@ namespace Selvaren.CMP
             }
             set
             {
-                // A null assignment is ignored and the previous workstation stays. Each non-null
-                // assignment adds another pair of handlers, so setting the same workstation twice
-                // makes each event update the labels twice.
+                // A null assignment is ignored and the previous workstation stays. The handlers
+                // move from the previous workstation to the new one.
                 if (value != null)
                 {
+                    if (_workstation != null)
+                    {
+                        _workstation.WorkstationStatusChanged -= _workstation_WorkstationStatusChanged;
+                        _workstation.InvoiceReceived -= _workstation_InvoiceReceived;
+                    }
                     _workstation = value;
                     _workstation.WorkstationStatusChanged += new Workstation.WorkstationStatusChangedDelegate(_workstation_WorkstationStatusChanged);
 
@@ -151,6 +155,12 @@ namespace Selvaren.CMP
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            // A workstation that outlives the control raises no more events into it.
+            if (disposing && _workstation != null)
+            {
+                _workstation.WorkstationStatusChanged -= _workstation_WorkstationStatusChanged;
+                _workstation.InvoiceReceived -= _workstation_InvoiceReceived;
             }
             base.Dispose(disposing);
         }

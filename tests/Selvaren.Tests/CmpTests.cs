@@ -25,31 +25,26 @@ namespace Selvaren.Tests
                 Encoding.GetEncoding(1256));
             List<netPLU> list = new List<netPLU>();
             Assert.Equal(CommandResult.CR_SUCCESS, PluBinary.ReadBinary(list, file));
-            Assert.Equal(2, list.Count);
-            Assert.Equal("سيب زميني      ", list[0].name);
-            Assert.Equal(25000, list[0].price);
-            Assert.Equal(1500, list[0].purchase_price);
-            Assert.Equal((byte)'W', list[0].unit);
-            Assert.Null(list[1]);
+            netPLU plu = Assert.Single(list);
+            Assert.Equal("سيب زميني      ", plu.name);
+            Assert.Equal(25000, plu.price);
+            Assert.Equal(1500, plu.purchase_price);
+            Assert.Equal((byte)'W', plu.unit);
             Assert.Equal(CommandResult.CR_INVALID_PARAMETER, PluBinary.ReadBinary(null, file));
+            // Records across 512-byte block edges, and a last block shorter than the one before.
+            File.WriteAllText(file, "header\n" + string.Concat(Enumerable.Range(10, 12).Select(i =>
+                "1,C12345678901234,0,5,N,item" + i + "         ,25000,12,0,W,0000000001500,10,3\n")), Encoding.GetEncoding(1256));
+            Assert.Equal(CommandResult.CR_SUCCESS, PluBinary.ReadBinary(list, file));
+            Assert.Equal(Enumerable.Range(10, 12).Select(i => "item" + i + "         "), list.Select(p => p.name));
         }
 
         [Fact]
         public void OpenXmlReadsPluSheet()
         {
-            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xlsx");
-            using (SpreadsheetDocument doc = SpreadsheetDocument.Create(file, SpreadsheetDocumentType.Workbook))
-            {
-                WorkbookPart book = doc.AddWorkbookPart();
-                book.Workbook = new Workbook();
-                WorksheetPart sheet = book.AddNewPart<WorksheetPart>();
-                SheetData data = new SheetData(
-                    Row("1", "ABCDEFGHIJKLMNO".Select(c => c.ToString()).ToArray()),
-                    Row("2", "3", "", "", "نان", "25000", "77", "9", "", "", "", "", "", "", "", "Q"),
-                    Row("3", "4", "", "", "شیر", "1000", "78", "", "", "", "", "", "", "", "", "X"));
-                sheet.Worksheet = new Worksheet(data);
-                book.Workbook.AppendChild(new Sheets(new Sheet { Id = book.GetIdOfPart(sheet), SheetId = 1, Name = "Sheet1" }));
-            }
+            Row third = Row("3", "4", "", "", "شیر", "1000", "78", "", "", "", "", "", "", "", "", "X", "no header");
+            third.Append(new Cell { CellReference = "G3", StyleIndex = 0 });
+            string file = Sheet(Row("1", "ABCDEFGHIJKLMNO".Select(c => c.ToString()).ToArray()),
+                Row("2", "3", "", "", "نان", "25000", "77", "9", "", "", "", "", "", "", "", "Q"), third);
             List<netPLU> list = new List<netPLU> { null };
             Assert.True(OpenXmlExcel.ReadPluFromExcelFile(list, file));
             Assert.Equal(2, list.Count);
@@ -57,6 +52,23 @@ namespace Selvaren.Tests
             Assert.Equal("نان", list[0].name);
             Assert.Equal((byte)'Q', list[0].unit);
             Assert.Equal((byte)'A', list[1].unit);
+            Assert.Equal("", list[1].barcode);
+            // A header row without column I.
+            Assert.False(OpenXmlExcel.ReadPluFromExcelFile(list, Sheet(Row("1", "ABCDEFGH".Select(c => c.ToString()).ToArray()))));
+        }
+
+        static string Sheet(params Row[] rows)
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xlsx");
+            using (SpreadsheetDocument doc = SpreadsheetDocument.Create(file, SpreadsheetDocumentType.Workbook))
+            {
+                WorkbookPart book = doc.AddWorkbookPart();
+                book.Workbook = new Workbook();
+                WorksheetPart sheet = book.AddNewPart<WorksheetPart>();
+                sheet.Worksheet = new Worksheet(new SheetData(rows));
+                book.Workbook.AppendChild(new Sheets(new Sheet { Id = book.GetIdOfPart(sheet), SheetId = 1, Name = "Sheet1" }));
+            }
+            return file;
         }
 
         static Row Row(string number, params string[] values)
@@ -145,6 +157,31 @@ namespace Selvaren.Tests
                 for (DateTime end = DateTime.Now.AddSeconds(20); DateTime.Now < end && !status.Text.EndsWith("Disconnected"); Thread.Sleep(20))
                     Application.DoEvents();
                 Assert.EndsWith(": Disconnected", status.Text);
+            }
+        }
+
+        [Fact]
+        public void UcWorkstationLetsGoOfItsWorkstation()
+        {
+            using (DeviceStandInProcess device = new DeviceStandInProcess(ModelTests.TwoInvoices))
+            using (Workstation first = new Workstation())
+            using (Workstation second = new Workstation())
+            using (Form form = new Form())
+            {
+                ucWorkstation uc = new ucWorkstation();
+                form.Controls.Add(uc);
+                form.Show();
+                uc.Workstation = first;
+                uc.Workstation = second;
+                int invoices = 0;
+                first.InvoiceReceived += (w, h, d, l) => invoices++;
+                first.Start(device.Address, device.Port, true);
+                for (DateTime end = DateTime.Now.AddSeconds(20); DateTime.Now < end && invoices < 2; Thread.Sleep(20))
+                    Application.DoEvents();
+                Assert.Equal(2, invoices);
+                Assert.Equal("-", uc.Controls["lblLastReceipt"].Text);
+                form.Dispose();
+                Assert.Equal(CommandResult.CR_SUCCESS, System.Threading.Tasks.Task.Run(() => second.Start(device.Address, device.Port, false)).Result);
             }
         }
     }
